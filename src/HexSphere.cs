@@ -4,7 +4,6 @@ using System.Linq;
 using ZenleVia.PlanetFactory.HexSphere.Tiles;
 using ZenleVia.UnityUtils.Common;
 using ZenleVia.UnityUtils.Common.Attributes;
-using ZenleVia.Utils.Common.General;
 using Unity.Netcode;
 using UnityEngine;
 
@@ -161,8 +160,6 @@ namespace ZenleVia.PlanetFactory.HexSphere {
             foreach (var chunk in chunks.Values) {
                 chunk.RebuildMesh();
                 
-                // The collider is assigned the mesh from the first build only. Later rebuilds in
-                // LateUpdate replace the mesh filter's mesh and do not update this collider.
                 MeshCollider chunkCollider = chunk.gameObject.AddComponent<MeshCollider>();
                 chunkCollider.sharedMesh = chunk.Mesh;
                 chunkColliders[chunk] = chunkCollider;
@@ -221,6 +218,7 @@ namespace ZenleVia.PlanetFactory.HexSphere {
             foreach (var chunk in chunks.Values) {
                 if (chunk.IsDirty) {
                     chunk.RebuildMesh();
+                    chunkColliders[chunk].sharedMesh = chunk.Mesh;
                 }
             }
         }
@@ -301,6 +299,12 @@ namespace ZenleVia.PlanetFactory.HexSphere {
         }
         
         private void GenerateInnerSphere() {
+            GameObject innerSphere = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+            innerSphere.name = "InnerSphere";
+            innerSphere.transform.SetParent(transform, false);
+            // The sphere primitive is one unit across; this sits just inside the base radius.
+            innerSphere.transform.localScale = Vector3.one * (Radius * 2f * 0.99f);
+            innerSphere.GetComponent<MeshRenderer>().sharedMaterial = innerSphereMat;
         }
         
         public HexTile[] GetOrderedNeighbors(HexTile tile) {

@@ -1,0 +1,25 @@
+// Plain stand-in for Netcode's NetworkManager: it records whether this peer is a host or a client
+// and sends nothing.
+using UnityEngine;
+
+namespace Unity.Netcode {
+    public class NetworkManager : MonoBehaviour {
+        public static NetworkManager Singleton { get; private set; }
+
+        public bool IsServer { get; private set; }
+        public bool IsClient { get; private set; }
+
+        public bool StartHost() {
+            Singleton = this;
+            IsServer = IsClient = true;
+            return true;
+        }
+
+        public bool StartClient() {
+            Singleton = this;
+            IsServer = false;
+            IsClient = true;
+            return true;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// Plain stand-in for Unity's Component.
+namespace UnityEngine {
+    public class Component : Object {
+        public GameObject gameObject { get; internal set; }
+        public Transform transform => gameObject.transform;
+
+        public override string name {
+            get => gameObject.name;
+            set => gameObject.name = value;
+        }
+
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
+
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+    }
+}

@@ -1,0 +1,5 @@
+// Plain stand-in for Unity's Material.
+namespace UnityEngine {
+    public class Material : Object {
+    }
+}

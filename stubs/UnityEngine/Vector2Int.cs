@@ -1,0 +1,11 @@
+// Plain stand-in for Unity's Vector2Int.
+namespace UnityEngine {
+    public struct Vector2Int {
+        public int x, y;
+
+        public Vector2Int(int x, int y) {
+            this.x = x;
+            this.y = y;
+        }
+    }
+}
