@@ -35,6 +35,7 @@ namespace ZenleVia.PlanetFactory.HexSphere {
         /// </summary>
         public void RebuildMesh() {
             if (!IsDirty) return;
+            if (meshFilter.sharedMesh != null) Destroy(meshFilter.sharedMesh);
             if (tiles.Count == 0) {
                 meshFilter.sharedMesh = null;
                 return;

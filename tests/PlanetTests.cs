@@ -59,6 +59,7 @@ public class PlanetTests {
         var sphere = planet.GetComponent<HexSphere>();
         var tile = sphere.GetTile(40);
         var chunk = Chunks(planet).First(c => c.Tiles.Contains(tile));
+        var firstMesh = chunk.Mesh;
 
         tile.Data.Height = 10f;
         sphere.RefreshTileVisuals(tile);
@@ -71,6 +72,7 @@ public class PlanetTests {
             Assert.That(Triangles(chunk.Mesh).Any(t => t.Contains(a) && t.Contains(b) && t.Any(v => v.magnitude < top - 5f)));
         }
         Assert.That(chunk.GetComponent<MeshCollider>().sharedMesh, Is.SameAs(chunk.Mesh));
+        Assert.That(firstMesh == null && chunk.Mesh != null);
     }
 
     [Test]
