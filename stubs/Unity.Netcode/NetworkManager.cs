@@ -1,5 +1,5 @@
-// Plain stand-in for Netcode's NetworkManager: it records whether this peer is a host or a client
-// and sends nothing.
+// Plain stand-in for Netcode's NetworkManager: it records whether this peer is the server and
+// sends nothing.
 using UnityEngine;
 
 namespace Unity.Netcode {
@@ -7,18 +7,16 @@ namespace Unity.Netcode {
         public static NetworkManager Singleton { get; private set; }
 
         public bool IsServer { get; private set; }
-        public bool IsClient { get; private set; }
 
         public bool StartHost() {
             Singleton = this;
-            IsServer = IsClient = true;
+            IsServer = true;
             return true;
         }
 
         public bool StartClient() {
             Singleton = this;
             IsServer = false;
-            IsClient = true;
             return true;
         }
     }
